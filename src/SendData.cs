@@ -18,11 +18,14 @@ namespace UpdateInternet
 
         private int Send_Max_Length = 512;//发送包最大长度
 
-        [DllImport("kernel32.dll")]
-        private static extern UInt32 GetTickCount();
+        //系统启动以来的毫秒数
+        private static UInt32 GetTickCount()
+        {
+            return (UInt32)Environment.TickCount;
+        }
 
         #region Internet新添加的变量
-        public byte[] buffer1 = new byte[BUFFER_SIZE];
+        public byte[] buffer1 = new byte[BUFFER_SIZE + 24];   //一整包应答：包头、地址、类型、长度19字节，数据，包尾和校验5字节
         private static System.Net.IPEndPoint point;    //远程主机的IP和端口
         private static System.Net.IPEndPoint Iep;         //本地用于监听的端口
         private static UdpClient udp = new UdpClient();        //UDP的实例
@@ -465,6 +468,14 @@ namespace UpdateInternet
                     return false;   //打开失败直接返回
                 }
             }
+            else
+            {
+                IPHostEntry ipHost = Dns.GetHostEntry(Dns.GetHostName());
+                ipHost.AddressList[0] = IPAddress.Parse(IP);        //获得IP的字节
+                point = new IPEndPoint(ipHost.AddressList[0], Int32.Parse(Port));    //设置远程主机IP和端口
+                soc = new Socket(point.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
+                thread = new Thread(new ThreadStart(Listern));//创建新线程
+            }
             Receiveinit();
             String buff = Builder_package("M,", address, "0054");
             SendPackage(strComm, iBautRate, buff, address, 5054, delay, commsty, IP, Port);
@@ -791,9 +802,10 @@ namespace UpdateInternet
                     Socket socket = new Socket(point.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                     socket.Bind(Iep);    //getanswer的UDP监听
 
-                    soc.ReceiveTimeout = delay;//设置socket的接收时间变量
+                    soc.ReceiveTimeout = delay * 1000;//设置socket的接收时间变量
 
                     soc.SendTo(buff, point);         //将数据发送到指定的IP，端口
+                    thread = new Thread(new ThreadStart(Listern));//每包应答用一个新线程
                     thread.Start();//启动线程，线程监听UDP应答
 
                     // On UDP the wait is two seconds longer than delay. Replies are handled on the
@@ -864,9 +876,10 @@ namespace UpdateInternet
                     Socket socket = new Socket(point.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                     socket.Bind(Iep);    //getanswer的UDP监听
 
-                    soc.ReceiveTimeout = delay;//设置socket的接收时间变量
+                    soc.ReceiveTimeout = delay * 1000;//设置socket的接收时间变量
 
                     soc.SendTo(buff, point);         //将数据发送到指定的IP，端口
+                    thread = new Thread(new ThreadStart(Listern));//每包应答用一个新线程
                     thread.Start();//启动线程，线程监听UDP应答
 
                     Delay((delay + 2) * 1000);//延时函数必须，在此期间返回应答
@@ -1087,7 +1100,7 @@ namespace UpdateInternet
 
         #region //Internet新加的包处理和线程函数
         /// <summary>
-        /// Reads a single datagram into buffer1 and runs all BUFFER_SIZE bytes through the same
+        /// Reads a single datagram into buffer1 and runs the bytes received through the same
         /// state machine as ReadComm. Bytes after a finished packet are skipped because state 0xff
         /// ignores them.
         /// </summary>
@@ -1101,10 +1114,7 @@ namespace UpdateInternet
             if (recv != 0)
             {
                 char Rec_Data;
-                // The loop walks the whole 512-byte buffer no matter how many bytes recv reports.
-                // Leftover bytes from an earlier datagram can still be seen while no packet has
-                // finished.
-                for (int i = 0; i < BUFFER_SIZE; )
+                for (int i = 0; i < recv; )
                 {
                     Rec_Data = (char)buffer1[i];//通过UDP读取数据
                     i++; Rec_counter--;
@@ -1206,8 +1216,7 @@ namespace UpdateInternet
                         case 6:     //接收数据内容
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//数据依次校验和
-                                // Only rcv_buf and strReadDate are filled here. byte_rcv_buf keeps
-                                // what Receiveinit left in it.
+                                receivebuff.byte_rcv_buf[receivebuff.rec_couter] = System.Convert.ToByte(Rec_Data);
                                 receivebuff.rcv_buf[receivebuff.rec_couter++] = Rec_Data;
                                 receivebuff.strReadDate = receivebuff.strReadDate + Rec_Data;//构成字符串
                                 if (receivebuff.rec_couter == receivebuff.data_couter)
