@@ -246,7 +246,7 @@ namespace UpdateInternet
                                 {
                                     thread.Abort();
                                 }
-                                if (soc.Connected) soc.Close();  
+                                soc.Close();  
                             }
 
                             return false;
@@ -300,7 +300,7 @@ namespace UpdateInternet
                             {
                                 thread.Abort();
                             }
-                            if (soc.Connected) soc.Close();  
+                            soc.Close();  
                         }
                         return false;
                     }
@@ -321,7 +321,7 @@ namespace UpdateInternet
                 {
                     thread.Abort();
                 }
-                if (soc.Connected) soc.Close();  
+                soc.Close();  
             }
 
             return true;
@@ -409,7 +409,7 @@ namespace UpdateInternet
                         {
                             thread.Abort();
                         }
-                        if (soc.Connected) soc.Close();  
+                        soc.Close();  
                     }
                     return false;
                 }
@@ -440,7 +440,7 @@ namespace UpdateInternet
                 {
                     thread.Abort();
                 }
-                if (soc.Connected) soc.Close();  
+                soc.Close();  
             }
 
 
@@ -496,7 +496,7 @@ namespace UpdateInternet
                     {
                         thread.Abort();
                     }
-                    if (soc.Connected) soc.Close();  
+                    soc.Close();  
                 }
                 return true;
             }
@@ -516,7 +516,7 @@ namespace UpdateInternet
                     {
                         thread.Abort();
                     }
-                    if (soc.Connected) soc.Close();  
+                    soc.Close();  
                 }
                 return false;
             }
@@ -578,7 +578,7 @@ namespace UpdateInternet
                     {
                         thread.Abort();
                     }
-                    if (soc.Connected) soc.Close();  
+                    soc.Close();  
                 }
                 return true;
             }
@@ -599,7 +599,7 @@ namespace UpdateInternet
                         thread.Abort();
                     }
 
-                    if (soc.Connected) soc.Close();  
+                    soc.Close();  
                 }
                 return false;
             }
@@ -815,20 +815,23 @@ namespace UpdateInternet
                     {
                         if (receivebuff.rec_state != 0xff || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
                         {
-                            if (i != 1)
+                            if (i != 3)
                             {
+                                Receiveinit();   //初始化接收控制参数
                                 soc.SendTo(buff, SocketFlags.None, point);
+                                thread = new Thread(new ThreadStart(Listern));//重发后用新线程监听应答
+                                thread.Start();
                                 Delay((delay + 2) * 1000);
                             }
                             else
                             {
-                                if (socket.Connected) socket.Close();
-                                return true;
+                                socket.Close();
+                                return false;
                             }
                         }
                         else
                         {
-                            if (socket.Connected) socket.Close();
+                            socket.Close();
                             return true;
                         }
                     }
@@ -887,20 +890,23 @@ namespace UpdateInternet
                     {
                         if (receivebuff.rec_state != 0xff || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
                         {
-                            if (i != 1)
+                            if (i != 3)
                             {
+                                Receiveinit();   //初始化接收控制参数
                                 soc.SendTo(buff, SocketFlags.None, point);
+                                thread = new Thread(new ThreadStart(Listern));//重发后用新线程监听应答
+                                thread.Start();
                                 Delay((delay + 2) * 1000);
                             }
                             else
                             {
-                                if (socket.Connected) socket.Close();
-                                return true;
+                                socket.Close();
+                                return false;
                             }
                         }
                         else
                         {
-                            if (socket.Connected) socket.Close();
+                            socket.Close();
                             return true;
                         }
                     }
@@ -1107,7 +1113,9 @@ namespace UpdateInternet
         private void Listern()
         {
             EndPoint epSender = Iep;    //设置远程主机点为发送者端点
-            int recv = soc.ReceiveFrom(buffer1, ref epSender);
+            int recv;
+            try { recv = soc.ReceiveFrom(buffer1, ref epSender); }
+            catch (SocketException) { return; }   //超时没有应答，由SendPackage判定失败
             int Rec_counter = 0;        //每次读入串口中缓冲区的字节数
             // A zero-length datagram leaves receivebuff untouched, so the reply check in
             // SendPackage sees nothing received.
@@ -1327,7 +1335,7 @@ namespace UpdateInternet
                     {
                         thread.Abort();
                     }
-                    if (soc.Connected) soc.Close();  
+                    soc.Close();  
                 }
                 return true;
             }
@@ -1347,7 +1355,7 @@ namespace UpdateInternet
                     {
                         thread.Abort();
                     }
-                    if (soc.Connected) soc.Close();  
+                    soc.Close();  
                 }
                 return false;
             }

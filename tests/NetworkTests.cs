@@ -49,9 +49,18 @@ namespace UpdateInternet.Tests
         }
 
         [Fact]
-        public void Save_parameters_is_accepted()
+        public void Save_parameters_is_accepted_and_frees_the_local_port()
         {
             Assert.True(sendData.Bol_Save_Act_Parameter("", 9600, 1, 1, 1, IP, Port));
+            //本地0.0.0.0上绑定的监听端口已关闭
+            Assert.DoesNotContain("00000000:" + Int32.Parse(Port).ToString("X4"), File.ReadAllText("/proc/net/udp"));
+        }
+
+        //没有升级卡应答时返回失败，程序不退出
+        [Fact]
+        public void A_card_that_does_not_answer_fails()
+        {
+            Assert.False(sendData.Bol_Card_Type("", 9600, 1, 1, 1, IP, "18601"));
         }
 
         [Fact]
