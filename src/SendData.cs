@@ -182,9 +182,9 @@ namespace UpdateInternet
             for (i = 16 - Encoding.Default.GetByteCount(fileName), j = 0; j < i; j++)
                 fileName = fileName + "0";
 
-            //将文件名转化为字节
-            byte[] buffName = new byte[fileName.Length];
-            for (i = 0; i < fileName.Length; i++) buffName[i] = (byte)fileName[i];
+            //将文件名转化为字节，文件名部分固定16字节，超长部分截去
+            byte[] buffName = new byte[16];
+            Array.Copy(Encoding.Default.GetBytes(fileName), buffName, 16);
 
             byte[] buff;               //待发送数组最后一次使用
             byte[] strDataBuf;         //从文件中读取的数据大小
@@ -367,9 +367,9 @@ namespace UpdateInternet
             for (i = 16 - Encoding.Default.GetByteCount(fileName), j = 0; j < i; j++)
                 fileName = fileName + "0";
 
-            //将文件名转化为字节
-            byte[] buffName = new byte[fileName.Length];
-            for (i = 0; i < fileName.Length; i++) buffName[i] = (byte)fileName[i];
+            //将文件名转化为字节，文件名部分固定16字节，超长部分截去
+            byte[] buffName = new byte[16];
+            Array.Copy(Encoding.Default.GetBytes(fileName), buffName, 16);
 
             byte[] buff;               //待发送数组
             byte[] DataBuff;
@@ -377,6 +377,7 @@ namespace UpdateInternet
             String strname = Encoding.Default.GetString(buffName);    //每包文件的文件名部分
 
             int rlength = BUFFER_SIZE;   //每次读取数据的大小
+            AllData = "";
 
             while (rlength != 0)
             {
@@ -413,10 +414,10 @@ namespace UpdateInternet
                     }
                     return false;
                 }
-                // These are replaced on each pass, so after the loop they hold only the last
-                // reply, not all the data read.
+                // ChData is replaced on each pass and holds only the last reply. AllData gathers
+                // the data of every reply, so after the loop it holds all the data read.
                 ChData = receivebuff.byte_rcv_buf;
-                AllData = receivebuff.strReadDate;
+                AllData = AllData + receivebuff.strReadDate;
                 // A reply of exactly 512 characters asks for the next block. A card whose data
                 // ends on a 512 boundary is therefore asked once more.
                 if (receivebuff.strReadDate.Length < BUFFER_SIZE)

@@ -35,17 +35,18 @@ namespace UpdateInternet.Tests
         private const string Port = CardFixture.Port;
         private SendData sendData = new SendData();
 
+        //文件名超过16个字符，只发前16字节
         [Fact]
-        public void Upload_then_read_back_gives_the_last_block()
+        public void Upload_then_read_back_gives_the_whole_file()
         {
             char[] text = new char[1300];
             for (int i = 0; i < text.Length; i++) text[i] = (char)('A' + i % 26);
-            string path = Path.Combine(Path.GetTempPath(), "upgrade.bin");
+            string path = Path.Combine(Path.GetTempPath(), "upgrade_card1.bin");
             File.WriteAllText(path, new string(text));
 
-            Assert.True(sendData.Bol_Para_Set("", 9600, 1, 1, Path.GetDirectoryName(path), "upgrade.bin", 1, IP, Port));
-            Assert.True(sendData.Bol_Info_Read("", 9600, 1, 1, 1, IP, Port, "upgrade.bin"));
-            Assert.Equal(new string(text, 1024, 276), sendData.AllData);
+            Assert.True(sendData.Bol_Para_Set("", 9600, 1, 1, Path.GetDirectoryName(path), "upgrade_card1.bin", 1, IP, Port));
+            Assert.True(sendData.Bol_Info_Read("", 9600, 1, 1, 1, IP, Port, "upgrade_card1.bin"));
+            Assert.Equal(new string(text), sendData.AllData);
         }
 
         [Fact]
