@@ -126,7 +126,7 @@ namespace UpdateInternet
 
                 for (int i = 0; i < bytes.Length; i++)
                 {
-                    strB.Append(Convert.ToString(bytes[i], 16));
+                    strB.Append(bytes[i].ToString("x2"));
                 }
                 hexString = strB.ToString();
             }
@@ -144,8 +144,7 @@ namespace UpdateInternet
         {
              if (commsty == 0)
             {
-                // This adds another DataReceived subscription on every call, on top of the one
-                // added in the constructor.
+                sp_Send.DataReceived -= new SerialDataReceivedEventHandler(ReadComm);//先去掉已关联的中断函数，只保留一个
                 sp_Send.DataReceived += new SerialDataReceivedEventHandler(ReadComm);//关联中断函数
                 sp_Send.WriteBufferSize = 6096;            //设置发送缓冲区大小
                 sp_Send.ReadBufferSize = 6096;             //设置接收缓冲区大小
@@ -337,6 +336,7 @@ namespace UpdateInternet
         {
             if (commsty == 0)
             {
+                sp_Send.DataReceived -= new SerialDataReceivedEventHandler(ReadComm);//先去掉已关联的中断函数，只保留一个
                 sp_Send.DataReceived += new SerialDataReceivedEventHandler(ReadComm);//关联中断函数
                 sp_Send.WriteBufferSize = 6096;            //设置发送缓冲区大小
                 sp_Send.ReadBufferSize = 6096;             //设置接收缓冲区大小
@@ -458,6 +458,7 @@ namespace UpdateInternet
         {
             if (commsty == 0)
             {
+                sp_Send.DataReceived -= new SerialDataReceivedEventHandler(ReadComm);//先去掉已关联的中断函数，只保留一个
                 sp_Send.DataReceived += new SerialDataReceivedEventHandler(ReadComm);//关联中断函数
                 sp_Send.WriteBufferSize = 6096;            //设置发送缓冲区大小
                 sp_Send.ReadBufferSize = 6096;             //设置接收缓冲区大小
@@ -538,6 +539,7 @@ namespace UpdateInternet
         {
             if (commsty == 0)
             {
+                sp_Send.DataReceived -= new SerialDataReceivedEventHandler(ReadComm);//先去掉已关联的中断函数，只保留一个
                 sp_Send.DataReceived += new SerialDataReceivedEventHandler(ReadComm);//关联中断函数
                 sp_Send.WriteBufferSize = 6096;            //设置发送缓冲区大小
                 sp_Send.ReadBufferSize = 6096;             //设置接收缓冲区大小
@@ -787,7 +789,7 @@ namespace UpdateInternet
                         sp_Send.ReadTimeout = delay * 1000;  //设置发送延时
                         sp_Send.Write(buff, 0, buff.Length);  //发送数据
 
-                        Delay(delay);  //延时函数，可以在延时过程时可以处理其它事件
+                        Delay(delay * 1000);  //延时函数，可以在延时过程时可以处理其它事件
                     }
                     else return true;   //数据发送正确
                 }
@@ -864,7 +866,7 @@ namespace UpdateInternet
                         sp_Send.ReadTimeout = delay * 1000;  //设置发送延时 
                         sp_Send.Write(buff, 0, buff.Length);  //发送数据
 
-                        Delay(delay);  //延时函数，可以在延时过程时可以处理其它事件
+                        Delay(delay * 1000);  //延时函数，可以在延时过程时可以处理其它事件
                     }
                     else return true;   //数据发送正确
                 }
@@ -1296,6 +1298,7 @@ namespace UpdateInternet
         {
             if (commsty == 0)
             {
+                sp_Send.DataReceived -= new SerialDataReceivedEventHandler(ReadComm);//先去掉已关联的中断函数，只保留一个
                 sp_Send.DataReceived += new SerialDataReceivedEventHandler(ReadComm);//关联中断函数
                 sp_Send.WriteBufferSize = 6096;            //设置发送缓冲区大小
                 sp_Send.ReadBufferSize = 6096;             //设置接收缓冲区大小
