@@ -61,7 +61,7 @@ namespace UpdateInternet
             receivebuff.rec_sourceaddr = 0;       //设备来源地址
             receivebuff.data_couter = 0;          //数据计数
             receivebuff.rec_couter = 0;           //接收计数
-            receivebuff.rec_state = 0;            //接收状态
+            receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;            //接收状态
             receivebuff.rec_type = 0;             //接数据类型
             receivebuff.rcv_buf = new char[BUFFER_SIZE];   //字符数组串口接收缓冲区
             receivebuff.byte_rcv_buf = new byte[BUFFER_SIZE];//字节数组串口接收缓冲区
@@ -77,7 +77,7 @@ namespace UpdateInternet
             while (GetTickCount() - a < idelaytime)
             {
                 Application.DoEvents();
-                if (receivebuff.rec_state == 255) break;  //接收到正确包返回；
+                if (receivebuff.rec_state == ReceiveDate.COM_RECEIVE_SUCCEED) break;  //接收到正确包返回；
             }
 
         }
@@ -230,7 +230,7 @@ namespace UpdateInternet
                         SendPackage(strComm, iBautRate, DataBuff, address, 5000, delay, commsty, IP, Port);
                         // Any reply that is not a checksummed type 5000 stops the upload, closes
                         // the link and returns false. Packets already sent stay sent.
-                        if ((receivebuff.rec_type != 5000 || receivebuff.rec_state != 0xff))//发送得到应答校验是否正确
+                        if ((receivebuff.rec_type != 5000 || receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED))//发送得到应答校验是否正确
                         {
                             if (commsty == 0)
                             {
@@ -284,7 +284,7 @@ namespace UpdateInternet
                     this.ChData = buffP;
                     byte[] DataBuff = Builder_package(buff, address, 0);
                     SendPackage(strComm, iBautRate, DataBuff, address, 5000, delay, commsty, IP, Port);
-                    if ((receivebuff.rec_type != 5000 || receivebuff.rec_state != 0xff))//发送得到应答校验是否正确
+                    if ((receivebuff.rec_type != 5000 || receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED))//发送得到应答校验是否正确
                     {
                         if (commsty == 0)
                         {
@@ -395,7 +395,7 @@ namespace UpdateInternet
                 SendPackage(strComm, iBautRate, DataBuff, address, 5001, delay, commsty, IP, Port);
                 // Every request must be answered with a checksummed type 5001, or the read stops
                 // and returns false.
-                if (receivebuff.rec_type != 5001 || receivebuff.rec_state != 0xff)   //发送得到应答校验是否正确
+                if (receivebuff.rec_type != 5001 || receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED)   //发送得到应答校验是否正确
                 {
                     if (commsty == 0)
                     {
@@ -481,7 +481,7 @@ namespace UpdateInternet
             Receiveinit();
             String buff = Builder_package("M,", address, "0054");
             SendPackage(strComm, iBautRate, buff, address, 5054, delay, commsty, IP, Port);
-            if (receivebuff.rec_type == 5054 && receivebuff.rec_state == 0xff)
+            if (receivebuff.rec_type == 5054 && receivebuff.rec_state == ReceiveDate.COM_RECEIVE_SUCCEED)
             {
                 ChData = receivebuff.byte_rcv_buf;
                 AllData = receivebuff.strReadDate;
@@ -566,7 +566,7 @@ namespace UpdateInternet
             SendPackage(strComm, iBautRate, buff, iscr, 5052, delay, commsty, IP, Port);
             // Only a leading '0' in the reply data counts as success. Any other first byte returns
             // false even when the packet itself is valid.
-            if (receivebuff.rec_type == 5052 && receivebuff.rec_state == 0xff && receivebuff.byte_rcv_buf[0] == 0x30)
+            if (receivebuff.rec_type == 5052 && receivebuff.rec_state == ReceiveDate.COM_RECEIVE_SUCCEED && receivebuff.byte_rcv_buf[0] == 0x30)
             {
                 if (commsty == 0)
                 {
@@ -781,7 +781,7 @@ namespace UpdateInternet
                 {
                     // A reply is refused if it is not complete and checksummed, carries no data,
                     // has '1' as its first data character, or has a type other than iDatatype.
-                    if (receivebuff.rec_state != 0xff || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
+                    if (receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
                     {
                         if (i == 3) return false;
 
@@ -816,7 +816,7 @@ namespace UpdateInternet
                     Delay((delay + 2) * 1000);//延时函数必须，在此期间返回应答
                     for (int i = 1; i <= 3; i++)
                     {
-                        if (receivebuff.rec_state != 0xff || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
+                        if (receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
                         {
                             if (i != 3)
                             {
@@ -858,7 +858,7 @@ namespace UpdateInternet
 
                 for (int i = 1; i <= 3; i++)
                 {
-                    if (receivebuff.rec_state != 0xff || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
+                    if (receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
                     {
                         if (i == 3) return false;
 
@@ -891,7 +891,7 @@ namespace UpdateInternet
                     Delay((delay + 2) * 1000);//延时函数必须，在此期间返回应答
                     for (int i = 1; i <= 3; i++)
                     {
-                        if (receivebuff.rec_state != 0xff || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
+                        if (receivebuff.rec_state != ReceiveDate.COM_RECEIVE_SUCCEED || receivebuff.data_couter == 0 || receivebuff.rcv_buf[0] == '1' || receivebuff.rec_type != iDatatype)
                         {
                             if (i != 3)
                             {
@@ -934,9 +934,9 @@ namespace UpdateInternet
                 // cleared only by Receiveinit, and they build up digit by digit. Receiveinit must
                 // therefore run before each request, or a second packet's type and checksum are
                 // parsed on top of the old ones.
-                if (receivebuff.rec_state == 0)
+                if (receivebuff.rec_state == ReceiveDate.COM_RECEIVE_WAIT)
                 {
-                    receivebuff.rec_state = 1;
+                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_HEAD;
                     receivebuff.rec_couter = 0;
                     receivebuff.rec_Numb_verify_Sum = 0;
                     receivebuff.data_couter = 0;
@@ -946,67 +946,67 @@ namespace UpdateInternet
 
                 switch (receivebuff.rec_state)   //according status machine receive
                 {
-                    case 0xfe:     //proceeding identify
+                    case ReceiveDate.COM_RECEIVE_FAIL:     //proceeding identify
                         continue;
-                    case 0xff:	 //Package disposal and wait for the next package of data
+                    case ReceiveDate.COM_RECEIVE_SUCCEED:	 //Package disposal and wait for the next package of data
 
                         continue;
-                    case 1:     //package headers identify
+                    case ReceiveDate.COM_RECEIVE_HEAD:     //package headers identify
                         {
                             // A byte that breaks the header drops back to state 0. The next byte
                             // then restarts the match at 'K', and the mismatched byte itself is
                             // not retried.
-                            if (Rec_Data != "KLB"[receivebuff.rec_couter]) receivebuff.rec_state = 0;
+                            if (Rec_Data != ReceiveDate.Str_RS232_HEAD[receivebuff.rec_couter]) receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                             else
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加包头数值
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 3)         //package headers is correct
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_HEAD_SUM)         //package headers is correct
                                 {
-                                    receivebuff.rec_state = 2;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_DESADDR;
                                     receivebuff.rec_couter = 0;
                                 }
                             }
                             break;
                         }
-                    case 2:     //identify meter address
+                    case ReceiveDate.COM_RECEIVE_DESADDR:     //identify meter address
                         {
                             receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data; //依次加地址数值
                             // Each ASCII digit adds its value in decimal, so "0000" gives 0.
                             receivebuff.rec_desaddr = receivebuff.rec_desaddr * 10 + Rec_Data - 48;
                             receivebuff.rec_couter++;
-                            if (receivebuff.rec_couter >= 4)
+                            if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_DESADDR_SUM)
                             {
                                 // Only replies addressed to 0000 are accepted. Any other
                                 // destination throws away the packet being built.
                                 if (receivebuff.rec_desaddr == 0)
                                 {
-                                    receivebuff.rec_state = 3;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_SRCADDR;
                                     receivebuff.rec_couter = 0;
                                 }
                                 else
                                 {
 
-                                    receivebuff.rec_state = 0;       //01 address returning data is wrong
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;       //01 address returning data is wrong
 
                                     receivebuff.rec_couter = 0;
                                 }
                             }
                             break;
                         }
-                    case 3:     //identify meter address
+                    case ReceiveDate.COM_RECEIVE_SRCADDR:     //identify meter address
                         {
                             receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data; //依次加地址数值
                             receivebuff.rec_sourceaddr = receivebuff.rec_sourceaddr * 10 + Rec_Data - 48;
                             receivebuff.rec_couter++;
-                            if (receivebuff.rec_couter >= 4)
+                            if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_SOURCEADDR_SUM)
                             {
-                                receivebuff.rec_state = 4;
+                                receivebuff.rec_state = ReceiveDate.COM_RECEIVE_DATATYPE;
                                 receivebuff.rec_couter = 0;
                             }
                             break;
                         }
-                    case 4:	  //identify data type 
+                    case ReceiveDate.COM_RECEIVE_DATATYPE:	  //identify data type 
                         {
                             receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加包类型数值
                             // The reply type is 5000 plus the request type. Request 0000 is
@@ -1014,35 +1014,35 @@ namespace UpdateInternet
                             // against these values.
                             receivebuff.rec_type = receivebuff.rec_type * 10 + Rec_Data - 48;
                             receivebuff.rec_couter++;
-                            if (receivebuff.rec_couter >= 4)
+                            if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_DATATYPE_SUM)
                             {
-                                receivebuff.rec_state = 5;
+                                receivebuff.rec_state = ReceiveDate.COM_RECEIVE_LENGTH;
                                 receivebuff.rec_couter = 0;
                             }
                             break;
                         }
-                    case 5:         //identify data length 
+                    case ReceiveDate.COM_RECEIVE_LENGTH:         //identify data length 
                         {
                             receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加长度值
                             receivebuff.data_couter = receivebuff.data_couter * 10 + Rec_Data - 48;
                             receivebuff.rec_couter++;
-                            if (receivebuff.rec_couter >= 4)
+                            if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_LENGTH_SUM)
                             {
                                 // The length must be from 1 to BUFFER_SIZE (512), so the data fits
                                 // in rcv_buf and byte_rcv_buf. A length of 0 is refused as well.
                                 if (receivebuff.data_couter <= 0 || receivebuff.data_couter > BUFFER_SIZE)
                                 {
-                                    receivebuff.rec_state = 0;   //length does not fit the receive buffer
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;   //length does not fit the receive buffer
                                 }
                                 else
                                 {
-                                    receivebuff.rec_state = 6;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_DATACONT;
                                 }
                                 receivebuff.rec_couter = 0;
                             }
                             break;
                         }
-                    case 6:     //recieve data 
+                    case ReceiveDate.COM_RECEIVE_DATACONT:     //recieve data 
                         {
                             receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//数据依次校验和
                             receivebuff.byte_rcv_buf[receivebuff.rec_couter++] = System.Convert.ToByte(Rec_Data);
@@ -1053,27 +1053,27 @@ namespace UpdateInternet
                             // other byte.
                             if (receivebuff.rec_couter == receivebuff.data_couter)
                             {
-                                receivebuff.rec_state = 7;
+                                receivebuff.rec_state = ReceiveDate.COM_RECEIVE_TRAIL;
                                 receivebuff.rec_couter = 0;
                             }
                             break;
                         }
-                    case 7:     //case identify package end identifier
+                    case ReceiveDate.COM_RECEIVE_TRAIL:     //case identify package end identifier
                         {
-                            if (Rec_Data != "KLE"[receivebuff.rec_couter]) receivebuff.rec_state = 0;
+                            if (Rec_Data != ReceiveDate.Str_RS232_TRAIL[receivebuff.rec_couter]) receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                             else
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加结尾标示数值
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 3)
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_TRAIL_SUM)
                                 {
-                                    receivebuff.rec_state = 8;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_VERIFY;
                                     receivebuff.rec_couter = 0;
                                 }
                             }
                             break;
                         }
-                    case 8:     //CASE identify verify value
+                    case ReceiveDate.COM_RECEIVE_VERIFY:     //CASE identify verify value
                         {
                             // Two hex digits in either case are shifted in. For example, "3c"
                             // gives 0x03<<4 + 0x0C = 0x3C. A non-hex digit sets state 0, but the
@@ -1082,24 +1082,24 @@ namespace UpdateInternet
                             if ((Rec_Data <= '9') && (Rec_Data >= '0')) receivebuff.rec_verify = receivebuff.rec_verify + Rec_Data - 48;
                             else if ((Rec_Data <= 'f') && (Rec_Data >= 'a')) receivebuff.rec_verify = receivebuff.rec_verify + Rec_Data - 97 + 10;
                             else if ((Rec_Data <= 'F') && (Rec_Data >= 'A')) receivebuff.rec_verify = receivebuff.rec_verify + Rec_Data - 65 + 10;
-                            else receivebuff.rec_state = 0;
+                            else receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                             receivebuff.rec_couter++;
-                            if (receivebuff.rec_couter >= 2)
+                            if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_VERIFY_SUM)
                             {
                                 // The sum covers header, addresses, type, length, data and "KLE",
                                 // matching what Builder_package adds up before its checksum.
                                 if ((receivebuff.rec_Numb_verify_Sum % 256) == receivebuff.rec_verify)
                                 {
-                                    receivebuff.rec_state = 0xff;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_SUCCEED;
                                 }
-                                else receivebuff.rec_state = 0xfe;
+                                else receivebuff.rec_state = ReceiveDate.COM_RECEIVE_FAIL;
                                 receivebuff.rec_couter = 0;
                             }
                             break;
                         }
                     default:
                         {
-                            receivebuff.rec_state = 0;
+                            receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                             break;
                         }
                 }
@@ -1129,9 +1129,9 @@ namespace UpdateInternet
                 {
                     Rec_Data = (char)buffer1[i];//通过UDP读取数据
                     i++; Rec_counter--;
-                    if (receivebuff.rec_state == 0)   //数据处理待完后，再继续运行
+                    if (receivebuff.rec_state == ReceiveDate.COM_RECEIVE_WAIT)   //数据处理待完后，再继续运行
                     {
-                        receivebuff.rec_state = 1;
+                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_HEAD;
                         receivebuff.rec_couter = 0;
                         receivebuff.rec_Numb_verify_Sum = 0;
                         receivebuff.data_couter = 0;
@@ -1140,91 +1140,91 @@ namespace UpdateInternet
                     }
                     switch (receivebuff.rec_state)   //根据状态机接收包
                     {
-                        case 0xfe:     //继续处理数据
+                        case ReceiveDate.COM_RECEIVE_FAIL:     //继续处理数据
                             continue;
-                        case 0xff:	 //数据处理待完后，再继续运行
+                        case ReceiveDate.COM_RECEIVE_SUCCEED:	 //数据处理待完后，再继续运行
                             continue;
-                        case 1:     //包头判定
+                        case ReceiveDate.COM_RECEIVE_HEAD:     //包头判定
                             {
-                                if (Rec_Data != "KLB"[receivebuff.rec_couter]) receivebuff.rec_state = 0;
+                                if (Rec_Data != ReceiveDate.Str_RS232_HEAD[receivebuff.rec_couter]) receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                                 else
                                 {
                                     receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加包头数值
                                     receivebuff.rec_couter++;
-                                    if (receivebuff.rec_couter >= 3)         //判定包头正确
+                                    if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_HEAD_SUM)         //判定包头正确
                                     {
-                                        receivebuff.rec_state = 2;
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_DESADDR;
                                         receivebuff.rec_couter = 0;
                                     }
                                 }
                                 break;
                             }
-                        case 2:     //得到目的地址
+                        case ReceiveDate.COM_RECEIVE_DESADDR:     //得到目的地址
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data; //依次加地址数值
                                 receivebuff.rec_desaddr = receivebuff.rec_desaddr * 10 + Rec_Data - 48;
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 4)
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_DESADDR_SUM)
                                 {
                                     if (receivebuff.rec_desaddr == 0)
                                     {
-                                        receivebuff.rec_state = 3;
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_SRCADDR;
                                         receivebuff.rec_couter = 0;
                                     }
                                     else
                                     {
 
-                                        receivebuff.rec_state = 0;       //01地址返回数据错误
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;       //01地址返回数据错误
 
                                         receivebuff.rec_couter = 0;
                                     }
                                 }
                                 break;
                             }
-                        case 3:     //得到来源地址
+                        case ReceiveDate.COM_RECEIVE_SRCADDR:     //得到来源地址
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data; //依次加地址数值
                                 receivebuff.rec_sourceaddr = receivebuff.rec_sourceaddr * 10 + Rec_Data - 48;
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 4)
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_SOURCEADDR_SUM)
                                 {
-                                    receivebuff.rec_state = 4;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_DATATYPE;
                                     receivebuff.rec_couter = 0;
                                 }
                                 break;
                             }
-                        case 4:	  //确定包类型
+                        case ReceiveDate.COM_RECEIVE_DATATYPE:	  //确定包类型
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加包类型数值
                                 receivebuff.rec_type = receivebuff.rec_type * 10 + Rec_Data - 48;
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 4)
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_DATATYPE_SUM)
                                 {
-                                    receivebuff.rec_state = 5;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_LENGTH;
                                     receivebuff.rec_couter = 0;
                                 }
                                 break;
                             }
-                        case 5:         //得到数据响应内容长度
+                        case ReceiveDate.COM_RECEIVE_LENGTH:         //得到数据响应内容长度
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加长度值
                                 receivebuff.data_couter = receivebuff.data_couter * 10 + Rec_Data - 48;
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 4)
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_LENGTH_SUM)
                                 {
                                     if (receivebuff.data_couter <= 0 || receivebuff.data_couter > BUFFER_SIZE)
                                     {
-                                        receivebuff.rec_state = 0;   //长度超出接收缓冲区
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;   //长度超出接收缓冲区
                                     }
                                     else
                                     {
-                                        receivebuff.rec_state = 6;
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_DATACONT;
                                     }
                                     receivebuff.rec_couter = 0;
                                 }
                                 break;
                             }
-                        case 6:     //接收数据内容
+                        case ReceiveDate.COM_RECEIVE_DATACONT:     //接收数据内容
                             {
                                 receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//数据依次校验和
                                 receivebuff.byte_rcv_buf[receivebuff.rec_couter] = System.Convert.ToByte(Rec_Data);
@@ -1232,27 +1232,27 @@ namespace UpdateInternet
                                 receivebuff.strReadDate = receivebuff.strReadDate + Rec_Data;//构成字符串
                                 if (receivebuff.rec_couter == receivebuff.data_couter)
                                 {
-                                    receivebuff.rec_state = 7;
+                                    receivebuff.rec_state = ReceiveDate.COM_RECEIVE_TRAIL;
                                     receivebuff.rec_couter = 0;
                                 }
                                 break;
                             }
-                        case 7:     //判定包结束标志
+                        case ReceiveDate.COM_RECEIVE_TRAIL:     //判定包结束标志
                             {
-                                if (Rec_Data != "KLE"[receivebuff.rec_couter]) receivebuff.rec_state = 0;
+                                if (Rec_Data != ReceiveDate.Str_RS232_TRAIL[receivebuff.rec_couter]) receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                                 else
                                 {
                                     receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//依次加结尾标示数值
                                     receivebuff.rec_couter++;
-                                    if (receivebuff.rec_couter >= 3)
+                                    if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_TRAIL_SUM)
                                     {
-                                        receivebuff.rec_state = 8;
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_VERIFY;
                                         receivebuff.rec_couter = 0;
                                     }
                                 }
                                 break;
                             }
-                        case 8:     //,判定校验值
+                        case ReceiveDate.COM_RECEIVE_VERIFY:     //,判定校验值
                             {
                                 // Same checksum decoding as in ReadComm: two hex digits of either
                                 // case, compared with the byte sum mod 256.
@@ -1260,22 +1260,22 @@ namespace UpdateInternet
                                 if ((Rec_Data <= '9') && (Rec_Data >= '0')) receivebuff.rec_verify = receivebuff.rec_verify + Rec_Data - 48;
                                 else if ((Rec_Data <= 'f') && (Rec_Data >= 'a')) receivebuff.rec_verify = receivebuff.rec_verify + Rec_Data - 97 + 10;
                                 else if ((Rec_Data <= 'F') && (Rec_Data >= 'A')) receivebuff.rec_verify = receivebuff.rec_verify + Rec_Data - 65 + 10;
-                                else receivebuff.rec_state = 0;
+                                else receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                                 receivebuff.rec_couter++;
-                                if (receivebuff.rec_couter >= 2)
+                                if (receivebuff.rec_couter >= ReceiveDate.RS232_RECEIVE_VERIFY_SUM)
                                 {
                                     if ((receivebuff.rec_Numb_verify_Sum % 256) == receivebuff.rec_verify)
                                     {
-                                        receivebuff.rec_state = 0xff;
+                                        receivebuff.rec_state = ReceiveDate.COM_RECEIVE_SUCCEED;
                                     }
-                                    else receivebuff.rec_state = 0xfe;
+                                    else receivebuff.rec_state = ReceiveDate.COM_RECEIVE_FAIL;
                                     receivebuff.rec_couter = 0;
                                 }
                                 break;
                             }
                         default:
                             {
-                                receivebuff.rec_state = 0;
+                                receivebuff.rec_state = ReceiveDate.COM_RECEIVE_WAIT;
                                 break;
                             }
                     }
@@ -1324,7 +1324,7 @@ namespace UpdateInternet
             SendPackage(strComm, iBautRate, buff, iscr, 5053, delay, commsty, IP, Port);
             // As in Bol_Save_Act_Parameter, a valid reply that starts with anything other than '0'
             // means the card refused the change.
-            if (receivebuff.rec_type == 5053 && receivebuff.rec_state == 0xff&&receivebuff.byte_rcv_buf[0] == 0x30)
+            if (receivebuff.rec_type == 5053 && receivebuff.rec_state == ReceiveDate.COM_RECEIVE_SUCCEED&&receivebuff.byte_rcv_buf[0] == 0x30)
             {
                 if (commsty == 0)
                 {
