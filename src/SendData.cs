@@ -200,7 +200,6 @@ namespace UpdateInternet
                 buff = new byte[buffP.Length + 20];
                 strDataBuf = new byte[buffP.Length];
             }
-            string strname = Encoding.Default.GetString(buffName);    //每包文件的文件名部分
             int Addcounter = 0; //地址计数器
             // Sends every full 512-byte chunk. For example, a 1300-byte file sends two full
             // packets at offsets 0 and 512, then a final packet of 276 bytes at offset 1024.
@@ -373,8 +372,6 @@ namespace UpdateInternet
 
             byte[] buff;               //待发送数组
             byte[] DataBuff;
-
-            String strname = Encoding.Default.GetString(buffName);    //每包文件的文件名部分
 
             int rlength = BUFFER_SIZE;   //每次读取数据的大小
             AllData = "";
@@ -800,7 +797,6 @@ namespace UpdateInternet
                 try
                 {
                     Receiveinit();   //初始化接收控制参数
-                    IPHostEntry ipHost = Dns.GetHostEntry(Dns.GetHostName());
                     Iep = new IPEndPoint(IPAddress.Any, Int32.Parse(Port));    //设置本地IP和端口用于监听
                     Socket socket = new Socket(point.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                     socket.Bind(Iep);    //getanswer的UDP监听
@@ -877,7 +873,6 @@ namespace UpdateInternet
                 try
                 {
                     Receiveinit();   //初始化接收控制参数
-                    IPHostEntry ipHost = Dns.GetHostEntry(Dns.GetHostName());
                     Iep = new IPEndPoint(IPAddress.Any, Int32.Parse(Port));    //设置本地IP和端口用于监听
                     Socket socket = new Socket(point.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                     socket.Bind(Iep);    //getanswer的UDP监听
@@ -1046,7 +1041,7 @@ namespace UpdateInternet
                         {
                             receivebuff.rec_Numb_verify_Sum = receivebuff.rec_Numb_verify_Sum + Rec_Data;//数据依次校验和
                             receivebuff.byte_rcv_buf[receivebuff.rec_couter++] = System.Convert.ToByte(Rec_Data);
-                            receivebuff.rcv_buf[receivebuff.rec_couter - 1] = (char)Rec_Data;
+                            receivebuff.rcv_buf[receivebuff.rec_couter - 1] = Rec_Data;
                             receivebuff.strReadDate = receivebuff.strReadDate + Rec_Data;
                             // Data bytes are counted against the declared length and are not
                             // checked for content. "KLE" bytes inside the data are stored like any
@@ -1119,7 +1114,6 @@ namespace UpdateInternet
             int recv;
             try { recv = soc.ReceiveFrom(buffer1, ref epSender); }
             catch (SocketException) { return; }   //超时没有应答，由SendPackage判定失败
-            int Rec_counter = 0;        //每次读入串口中缓冲区的字节数
             // A zero-length datagram leaves receivebuff untouched, so the reply check in
             // SendPackage sees nothing received.
             if (recv != 0)
@@ -1128,7 +1122,7 @@ namespace UpdateInternet
                 for (int i = 0; i < recv; )
                 {
                     Rec_Data = (char)buffer1[i];//通过UDP读取数据
-                    i++; Rec_counter--;
+                    i++;
                     if (receivebuff.rec_state == ReceiveDate.COM_RECEIVE_WAIT)   //数据处理待完后，再继续运行
                     {
                         receivebuff.rec_state = ReceiveDate.COM_RECEIVE_HEAD;
