@@ -640,11 +640,11 @@ namespace UpdateInternet
             // data, "KLE", then two uppercase hex checksum digits. All the numeric fields are
             // decimal text.
             DataPackage = "KLB" + straddress1 + "0000" + itype + slength1 + strdate + "KLE";
-            byte temp_11 = 0;
+            byte checksum = 0;
             // The checksum is the sum of every character before it, kept in one byte, so it wraps
             // at 256. For example, a sum of 0x1A7 keeps 0xA7 and is sent as "A7".
-            for (int i = 0; i < DataPackage.Length; i++) temp_11 = (byte)(temp_11 + DataPackage[i]);   //计算校验
-            string tempcheck = Convert.ToString(temp_11, 16);    //转换成16进制
+            for (int i = 0; i < DataPackage.Length; i++) checksum = (byte)(checksum + DataPackage[i]);   //计算校验
+            string tempcheck = Convert.ToString(checksum, 16);    //转换成16进制
             int tempchecklen = tempcheck.Length;
             string tempcheck1;
             // A single hex digit gets a leading '0', so a sum of 0x05 is sent as "05". This keeps
@@ -668,7 +668,7 @@ namespace UpdateInternet
             {
                 // Convert.ToString of a byte never gives more than two digits, so this takes the
                 // whole value and only uppercases it.
-                tempcheck = tempcheck.Substring(Convert.ToString(temp_11, 16).Length - 2, 2);
+                tempcheck = tempcheck.Substring(tempchecklen - 2, 2);
                 tempcheck1 = "";
                 for (int i = 0; i < tempcheck.Length; i++)
                 {
@@ -714,10 +714,10 @@ namespace UpdateInternet
             // "KLE" always sits 5 bytes from the end, directly after the data, because the data
             // fills the space up to there.
             strE.CopyTo(strDataPackage, strDataPackage.Length - 5);
-            byte temp_11 = 0;
+            byte checksum = 0;
 
-            for (int i = 0; i < strDataPackage.Length; i++) temp_11 =(byte)( temp_11 + strDataPackage[i]);   //计算校验
-            string tempcheck = Convert.ToString(temp_11, 16);    //转换成16进制
+            for (int i = 0; i < strDataPackage.Length; i++) checksum =(byte)( checksum + strDataPackage[i]);   //计算校验
+            string tempcheck = Convert.ToString(checksum, 16);    //转换成16进制
             int tempchecklen = tempcheck.Length;
             string tempcheck1;
             if (tempchecklen == 1)  //当进制转换只有一位的时候前面补0
@@ -737,7 +737,7 @@ namespace UpdateInternet
             }
             else
             {
-                tempcheck = tempcheck.Substring(Convert.ToString(temp_11, 16).Length - 2, 2);
+                tempcheck = tempcheck.Substring(tempchecklen - 2, 2);
                 tempcheck1 = "";
                 for (int i = 0; i < tempcheck.Length; i++)
                 {
