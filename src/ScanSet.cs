@@ -15,10 +15,10 @@ namespace UpdateInternet
         String wind;//扫描方向
         String scanRowCount;//每区行数
         /// <summary>
-        /// Despite the name, this holds the polarity label that defaults to "正极性"; DataPolarity is
+        /// This holds the polarity label that defaults to "正极性"; DataPolarity is
         /// a separate field defaulting to "0".
         /// </summary>
-        String str;//点相关  【 数据极性 】
+        String polarity;//点相关  【 数据极性 】
         String secondWind;//靠长线分区
         String decode;//译码方式
         String mirror;//镜像方式
@@ -98,8 +98,8 @@ namespace UpdateInternet
         /// </summary>
         public String STR
         {
-            set { str = value; }
-            get { return str; }
+            set { polarity = value; }
+            get { return polarity; }
         }
         /// <summary>
         /// 靠长线分区
@@ -296,7 +296,7 @@ namespace UpdateInternet
             newLine = "8列折行";
             wind = "下蛇形";
             scanRowCount = "每区16行";
-            str = "正极性";
+            polarity = "正极性";
             secondWind = "否";
             decode = "无";
             mirror = "正常";
